@@ -1,0 +1,9 @@
+namespace Waiver.BC.Settings.Event
+{
+    using ACL;
+    using ACL.ES;
+    using Waiver.BC.Settings;
+
+    public record SettingsSaved ( AggregateID<Settings> ID,
+                                  ISettingsInfo         Info ) : AggregateEvent<Settings>(ID);
+}

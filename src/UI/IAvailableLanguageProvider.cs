@@ -1,0 +1,9 @@
+namespace Waiver.UI
+{
+    using ACL.Sys;
+
+    public interface IAvailableLanguageProvider
+    {
+        Languages[] Languages { get; }
+    }
+}

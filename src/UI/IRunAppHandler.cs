@@ -1,0 +1,7 @@
+namespace Waiver.UI
+{
+    public interface IRunAppHandler
+    {
+        void RunApp();
+    }
+}
