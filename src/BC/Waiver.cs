@@ -16,6 +16,11 @@ public class Waiver : AggregateRoot<Waiver>
 		yield return new WaiverSubmitted( cmd.ID, cmd.Info );
 	}
 
+	private IEnumerable<IInfrastructureEvent> On( Command.EditWaiver cmd )
+	{
+		yield return new WaiverEdited( cmd.ID, cmd.Info );
+	}
+
 	private IEnumerable<IInfrastructureEvent> On( Command.SetState cmd )
 	{
 		yield return new StateSet( cmd.ID, cmd.Status );

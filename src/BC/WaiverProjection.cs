@@ -93,8 +93,8 @@ public class WaiverProjection : Projection<WaiverProjection>, IEnumerable<Waiver
 		public string? EMail { get; private set; }
 		public DateOnly ReservationDate { get; private set; }
 		public DateOnly DateOfBirth { get; private set; }
-		public Measure? Weight { get; private set; }
-		public Measure? Height { get; private set; }
+		public Measure Weight { get; private set; }
+		public Measure Height { get; private set; }
 		public string? Gender { get; private set; }
 		public string? StreetAddress { get; private set; }
 		public string? City { get; private set; }

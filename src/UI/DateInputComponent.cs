@@ -1,6 +1,5 @@
 using System;
 using ACL;
-using ACL.BLM;
 using ACL.Sys;
 using ACL.UI.React;
 using Waiver.BC;

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using ACL.BLM;
 using ACL.Sys;
 using ACL.UI.React;
 using Waiver.BC;

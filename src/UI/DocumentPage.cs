@@ -1,8 +1,8 @@
-using ALBELOR.UI.React;
+using ACL.UI.React;
 using System;
 using System.Linq;
 using Waiver.Model;
-using static ALBELOR.UI.React.DOM;
+using static ACL.UI.React.DOM;
 
 namespace Waiver.UI
 {

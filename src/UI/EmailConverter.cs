@@ -10,7 +10,7 @@ class EmailConverter : PropertyConverter
 	public override object ConvertFromString(String email)
 	{
 		// Validation also checks the domain's mail records, so it may be slow or fail offline.
-		if (!MailHelper.IsValidEmail(email, validateMxRecord:true, validateByQuery:true))
+		if (!MailHelper.IsValidEmail(email, trim: true, checkDomain: true))
 		{
 			return PropertyConverter.Error;
 		}

@@ -23,6 +23,7 @@ using Waiver.UI.Settings;
 using static Waiver.UI.WaiverEntryComponent;
 using WaiverInfo = Waiver.BC.WaiverInfo;
 using WaiverProjection = Waiver.BC.WaiverProjection;
+using Command = Waiver.BC.Command;
 
 namespace Waiver.UI
 {
@@ -248,7 +249,7 @@ namespace Waiver.UI
         private VNode SearchBox() =>
             DOM.Row(
                 DOM.Input(SearchByName, SetSearchByName, null, T.Name, null).WithNotify(),
-                DateInputComponent.DateInput(SearchByReservationDate, SetSearchByReservationDate, T.Reservation, dateComponentOrder: Session.DateComponentOrder),
+                DateInputComponent.DateInput(SearchByReservationDate, SetSearchByReservationDate, T.Reservation, null, Session.DateComponentOrder),
                 DOM.Col(
                     SearchByReservationDate != Today ? DOM.Text(T.Today, () => SetSearchByReservationDate(Today)) : null,
                     SearchByReservationDate != default ? DOM.Text(T.All, () => SetSearchByReservationDate(default)) : null
@@ -355,6 +356,7 @@ namespace Waiver.UI
         private void CloseCurrentDocument()
         {
             SaveFormValuesToCurrentWaiver();
+            Application.Bus.Send(new Command.EditWaiver(CurrentWaiver.WaiverID, CurrentWaiver.Info));
             CurrentWaiver = null;
             Form = null;
         }
@@ -785,7 +787,7 @@ namespace Waiver.UI
         {
             Form = TemplateLoader.Load(CurrentTemplateFile.FormPath);
             Session.RegisterCustomStyleSheet("templatestyles", Form.CSS);
-            Form.LoadFromWaiverEntry(CurrentWaiver, restrictPhotos: false, fillInMembershipFields: AutoPrint);
+            Form.LoadFromWaiverEntry(CurrentWaiver, print: false, autoPrint: AutoPrint);
             Navigate(0);
         }
 

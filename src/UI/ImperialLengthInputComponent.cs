@@ -1,9 +1,7 @@
 using System;
 using ACL.UI.React;
-using ACL.UI.TagHelper;
 
 using static ACL.UI.React.DOM;
-using static ACL.UI.UIDefaults;
 
 using static System.Linq.Enumerable;
 

@@ -5,7 +5,6 @@ using Newtonsoft.Json.Linq;
 
 using ACL.UI.React;
 using ACL.UI.Manager;
-using ACL.UI.TagHelper;
 
 namespace Waiver.UI;
 

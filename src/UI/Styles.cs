@@ -5,7 +5,7 @@ using System.Reflection;
 using ACL.CSS;
 using ACL.CSS.Color;
 using ACL.UI.React;
-using ACL.UI.React.DOM;
+using DOM = ACL.CSS.DOM;
 using ACL.UI.Web;
 using Waiver.Model;
 

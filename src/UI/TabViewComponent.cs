@@ -70,7 +70,7 @@ public class TabViewComponent
         public static Style Inactive;
         public static Style TabMarker;
 
-        static Styles() { DOM.RegisterStyles<Styles>(); }
+        static Styles() { ACL.CSS.DOM.RegisterStyles<Styles>(); }
     }
     
     private static readonly NodeAnimation Animated = new( null ) { Mode = NodeAnimation.Modes.AdoptStyle };

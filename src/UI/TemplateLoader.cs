@@ -221,7 +221,7 @@ namespace Waiver.UI
 							}
 						}
 
-						return SignaturePadComponent.SignaturePad(field, style, () => val?.ToString(), (a) => { field.Value = a; Session.DebugState($"{field.ID}=[{a?.Length}]"); }, allowEdit: true, forInitial: initial);
+						return SignaturePadComponent.SignaturePad(field, style, () => val?.ToString(), (a) => { field.Value = a; Session.DebugState($"{field.ID}=[{a?.Length}]"); }, withClear: true, createInitials: initial);
 					};
 
 				case "gender":

@@ -1,10 +1,10 @@
 using System;
 using System.IO;
 using System.Linq;
-using ALBELOR.Net;
-using ALBELOR.Sys;
-using ALBELOR.UI.Web;
-using ALBELOR.UI.React;
+using ACL.Net;
+using ACL.Sys;
+using ACL.UI.Web;
+using ACL.UI.React;
 
 namespace Waiver.UI
 {
@@ -27,7 +27,7 @@ namespace Waiver.UI
     /// <summary>
     /// Read from the application once and kept, so later changes to the setting are not seen.
     /// </summary>
-    public static string RootPath => _RootPath = _RootPath ?? Application.TemplatePath;
+    public static string RootPath => _RootPath = _RootPath ?? Manager.Application.TemplatePath;
 
     public static string GetRootUrlForPath(string path)
     {      

@@ -1,5 +1,4 @@
-using ALBELOR.Sys;
-using ALBELOR.Sys.Extensions;
+using ACL.Sys;
 using System;
 using System.Threading;
 
@@ -16,7 +15,7 @@ namespace Waiver.UI
     public TimedAction(int timeOutInMs, Action action)
     {
       _TimeOutInMs = timeOutInMs;
-      _Action = ALBELOR.UI.React.UIContext.GetThreadSafeAction(action);
+      _Action = ACL.UI.React.UIContext.GetThreadSafeAction(action);
     }
 
     public void Start()

@@ -1,7 +1,7 @@
-using ALBELOR.Sys;
-using ALBELOR.UI.React;
+using ACL.Sys;
+using ACL.UI.React;
 using System;
-using static ALBELOR.UI.React.DOM;
+using static ACL.UI.React.DOM;
 
 
 namespace Waiver.UI

@@ -1,7 +1,7 @@
 using ACL.Net;
 using ACL.UI.React;
 using Waiver.BC.Settings;
-using Waiver.BC.WaiverProjection;
+using static Waiver.BC.WaiverProjection;
 using Waiver.Model;
 using Waiver.Local;
 using ACL.Sys;
@@ -9,8 +9,7 @@ using ACL.EMailEngine;
 using ACL.Imaging;
 using System.Text;
 
-using WaiverApi;
-using MimeKit;
+using MailboxAddress = MimeKit.MailboxAddress;
 using ACL.TemplateEngine;
 using PrintServer;
 using System;

@@ -1,7 +1,6 @@
 namespace Waiver.BC.Settings.Command
 {
     using ACL.ES;
-    using Waiver.BC.Settings;
 
-    public record SaveSettings ( ISettingsInfo Info ) : AggregateCommand<Settings>;
+    public record SaveSettings ( ISettingsInfo Info ) : AggregateCommand<Settings>( Settings.SettingsID );
 }

@@ -2,7 +2,6 @@ namespace Waiver.BC.Settings.Event
 {
     using ACL;
     using ACL.ES;
-    using Waiver.BC.Settings;
 
     public record SettingsSaved ( AggregateID<Settings> ID,
                                   ISettingsInfo         Info ) : AggregateEvent<Settings>(ID);
