@@ -217,13 +217,21 @@ public class WaiverProjection : Projection<WaiverProjection>, IEnumerable<Waiver
 		/// </summary>
 		public DocumentPhoto[] Photos => _Photos ??= LoadPhotos().ToArray();
 
-		IEnumerable<DocumentPhoto> LoadPhotos()
-		{
-			yield break;
-		}
+		/// <summary>
+		/// This waiver's folder under the photopath setting.
+		/// </summary>
+		string PhotoDirectory => Path.Combine( Manager.Application.ArgumentOrSetting( "photopath" ) ?? "photos", WaiverID.ID.ToString() );
 
+		IEnumerable<DocumentPhoto> LoadPhotos() => Directory.Exists( PhotoDirectory ) ? DocumentPhoto.FromDirectory( PhotoDirectory, "photo-*" ) : [];
+
+		/// <summary>
+		/// Stores the photo as the next numbered file of the waiver's folder.
+		/// </summary>
 		public void AddPhoto( byte[] photo )
 		{
+			Directory.CreateDirectory( PhotoDirectory );
+			File.WriteAllBytes( Path.Combine( PhotoDirectory, $"photo-{Photos.Length + 1}" ), photo );
+			_Photos = null;
 		}
 
 		public DateTimeOffset LastDocumentChange { get; internal set; }

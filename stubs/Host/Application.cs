@@ -16,6 +16,7 @@ public static partial class Application
 	public static void Init( string[] args )
 	{
 		Settings.Clear();
+		Handlers.Clear();
 		foreach ( var arg in args )
 		{
 			var i = arg.IndexOf( '=' );
