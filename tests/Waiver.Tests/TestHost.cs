@@ -17,9 +17,9 @@ public static class TestHost
 	public static readonly string Templates = CopyTemplates();
 	public static string Dir;
 
-	static string CopyTemplates()
+	static string CopyTemplates( [System.Runtime.CompilerServices.CallerFilePath] string sourceFile = "" )
 	{
-		var source = Path.GetFullPath( Path.Combine( AppContext.BaseDirectory, "../../../../../templates" ) );
+		var source = Path.GetFullPath( Path.Combine( Path.GetDirectoryName( sourceFile ), "../../templates" ) );
 		var target = Path.Combine( Path.GetTempPath(), "waiver-tests-" + Guid.NewGuid().ToString( "N" ), "templates" );
 		foreach ( var dir in new[] { target, Path.Combine( target, "dz1" ) } )
 		{
