@@ -26,6 +26,7 @@ namespace Waiver.UI
 			if (val != this._Val || converter != this._Converter)
 			{
 				this._Converter = converter;
+				this._Val = val;
 				
 				var textVal = this._Converter.ConvertToString(val);
 

@@ -79,9 +79,9 @@ public class DateTextFormatConverter : PropertyConverter
 
 	public object? ConvertFromFields(string? dayText, string? monthText, string? yearText)
 	{
-		var c = CultureInfo.InvariantCulture;
-		// Sets the two-digit year window on the calendar of the shared invariant culture, so "29"
-		// parses as 2029 and "30" as 1930.
+		var c = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+		// Sets the two-digit year window on a copy of the invariant culture (the shared one is
+		// read-only), so "29" parses as 2029 and "30" as 1930.
 		if (c.Calendar.TwoDigitYearMax != 2029)
 		{
 			c.Calendar.TwoDigitYearMax = 2029;

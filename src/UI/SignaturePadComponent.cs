@@ -72,6 +72,7 @@ function(container) {{
 
     var options = {{ onEnd: sendData }};
     var pad = new SignaturePad(canvas, options);
+    pad.addEventListener('endStroke', sendData);
     container.ThePad = pad;
     container.OnReferenceLost = function() {{
         // console.log( 'switch pad off onleave for id {id}' );
@@ -214,6 +215,7 @@ function(container) {{
     public record PointGroup
     {
         [JsonProperty( "color" )]  public string  Color;
+        [JsonProperty( "penColor" )] private string PenColor { set => Color = value; }
         [JsonProperty( "points" )] public Point[] Points;
     }
 

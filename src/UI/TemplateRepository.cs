@@ -60,7 +60,7 @@ namespace Waiver.UI
       if (requestLine.Length > TemplatePrefix.Length)
       {
         var rest = requestLine.Substring(TemplatePrefix.Length);
-        var rootPath = RootPath;
+        var rootPath = Path.GetFullPath(RootPath);
         // The trailing separator keeps a sibling folder sharing the root's name prefix from
         // passing the StartsWith check.
         if (!rootPath.EndsWith(Path.DirectorySeparatorChar)) rootPath += Path.DirectorySeparatorChar;

@@ -16,6 +16,7 @@ internal class HtmlRenderer
 	public readonly List<JSFunc> RegisteredJS = new();
 	public readonly List<string> Scripts = new();
 	private int NextID;
+	private static readonly ConditionalWeakTable<object, string> LastJS = new();
 
 	public HtmlRenderer( bool interactive, Dictionary<(Type, object, string), object> oldStates = null )
 	{
@@ -106,7 +107,11 @@ internal class HtmlRenderer
 			Html.Append( $"</{tag}>" );
 			if ( node.OnData != null && Interactive ) Html.Append( $"<input type=\"hidden\" name=\"d{nodeID}\" />" );
 			if ( node.RegisterJS != null && !RegisteredJS.Contains( node.RegisterJS ) ) RegisteredJS.Add( node.RegisterJS );
-			if ( node.RunJS?.Invoke() is { } js ) Scripts.Add( $"({js})(document.getElementById('n{nodeID}'));" );
+			// Every response is a new page, so a canvas whose component gives no new script gets its last one again.
+			var js = node.RunJS?.Invoke();
+			if ( js != null ) LastJS.AddOrUpdate( node.RunJS.Target ?? node, js );
+			else if ( node.RunJS?.Target != null ) LastJS.TryGetValue( node.RunJS.Target, out js );
+			if ( js != null ) Scripts.Add( $"({js})(document.getElementById('n{nodeID}'));" );
 			break;
 		}
 	}
