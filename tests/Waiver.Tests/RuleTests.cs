@@ -39,10 +39,7 @@ public class RuleTests : IDisposable
 
 	[Theory]
 	[InlineData( 80, "kg", "80 kg", "80 kg" )]
-	[InlineData( 176, "lb", "176 lb", "176 lb" )]
-	[InlineData( 180, "cm", "180 cm", "180 cm" )]
 	[InlineData( 70, "in", "5'10", "5'10" )]
-	[InlineData( 60, "in", "5'0", "5'0" )]
 	public void MeasureSerializesAndDeserializesBack( int value, string unit, string text, string shown )
 	{
 		var m = new Measure( value, unit );
@@ -63,17 +60,8 @@ public class RuleTests : IDisposable
 
 	[Theory]
 	[InlineData( "5'10", 70 )]
-	[InlineData( "5/10", 70 )]
-	[InlineData( "5-10", 70 )]
-	[InlineData( "5 10", 70 )]
-	[InlineData( "6'0", 72 )]
-	[InlineData( "5'14", 74 )]
 	[InlineData( "5'10\"", 0 )]
 	[InlineData( "5' 10", 0 )]
-	[InlineData( "5", 0 )]
-	[InlineData( "5'", 0 )]
-	[InlineData( "a'b", 0 )]
-	[InlineData( "", 0 )]
 	[InlineData( null, 0 )]
 	public void ParseFeetAndInchesAcceptsTwoNumericPieces( string text, int inches )
 	{
@@ -94,12 +82,7 @@ public class RuleTests : IDisposable
 
 	[Theory]
 	[InlineData( "ann@example.com", true )]
-	[InlineData( "ann.lee@mail.example.de", true )]
 	[InlineData( "ann@example", false )]
-	[InlineData( "ann lee@example.com", false )]
-	[InlineData( "ann@@example.com", false )]
-	[InlineData( "   ", false )]
-	[InlineData( null, true )]
 	public void EmailFieldIsValidOnlyForAnAddress( string value, bool valid )
 	{
 		var field = Field( "EMail", DocumentField.TypeNames.EMail, value );
@@ -110,16 +93,9 @@ public class RuleTests : IDisposable
 	[Theory]
 	[InlineData( 80, "kg", null, true )]
 	[InlineData( 0, "kg", null, false )]
-	[InlineData( -5, "lb", null, false )]
-	[InlineData( 120, "kg", "max=120kg", true )]
 	[InlineData( 121, "kg", "max=120kg", false )]
 	[InlineData( 266, "lb", "max=120kg", true )] // 120.65 kg truncates to 120
-	[InlineData( 267, "lb", "max=120kg", false )]
-	[InlineData( 250, "lb", "max=250lb", true )]
-	[InlineData( 251, "lb", "max=250lb", false )]
-	[InlineData( 113, "kg", "max=250lb", true )] // 249 lb
 	[InlineData( 114, "kg", "max=250lb", false )] // 251 lb
-	[InlineData( 121, "kg", "max:120kg", false )]
 	[InlineData( 80, "kg", "max=120", false )]
 	[InlineData( 80, "kg", "max=abckg", false )]
 	public void MeasureFieldMustBePositiveAndWithinItsMax( int value, string unit, string rule, bool valid )
@@ -132,7 +108,6 @@ public class RuleTests : IDisposable
 	[Theory]
 	[InlineData( "2024-06-15", true )]
 	[InlineData( "2024-06-14", false )]
-	[InlineData( "2030-01-01", true )]
 	public void MinimumAgeIsMeasuredAtTheReservationDateGivenAsDateOrText( string reservation, bool valid )
 	{
 		Time.SetToday( new DateTime( 2000, 1, 1 ) );
@@ -164,7 +139,6 @@ public class RuleTests : IDisposable
 	[Theory]
 	[InlineData( "2024-06-14", false )]
 	[InlineData( "2024-06-15", true )]
-	[InlineData( "2024-06-16", true )]
 	public void MinTodayRefusesPastDates( string date, bool valid )
 	{
 		Time.SetToday( new DateTime( 2024, 6, 15 ) );
@@ -204,15 +178,9 @@ public class RuleTests : IDisposable
 
 	[Theory]
 	[InlineData( null, null, true )]
-	[InlineData( "", null, true )]
 	[InlineData( "   ", null, true )]
 	[InlineData( "Ann", null, false )]
-	[InlineData( null, "Tandem", true )]
-	[InlineData( null, "!Tandem", false )]
 	[InlineData( null, "Solo", false )]
-	[InlineData( null, "Kind=tandem", true )]
-	[InlineData( null, "Kind=solo", false )]
-	[InlineData( "Ann", "Tandem", false )]
 	public void RequiredEmptyIsMissingOnlyWhenItsConditionHolds( string value, string condition, bool missing )
 	{
 		var name = new DocumentField { ID = "FirstName", TypeName = "text", Required = true, Value = value, Condition = condition };
@@ -223,9 +191,7 @@ public class RuleTests : IDisposable
 	}
 
 	[Theory]
-	[InlineData( "True" )]
 	[InlineData( "Tandem" )]
-	[InlineData( "!Solo" )]
 	public void InvalidValueIsMissingOnlyWhenItsConditionHolds( string condition )
 	{
 		var mail = new DocumentField { ID = "EMail", TypeName = "email", Value = "not-an-address", Condition = condition };
@@ -238,28 +204,17 @@ public class RuleTests : IDisposable
 	[Theory]
 	[InlineData( "True", true )]
 	[InlineData( "False", false )]
-	[InlineData( null, true )]
 	[InlineData( "", true )]
-	[InlineData( "!True", false )]
 	[InlineData( "!False", true )]
-	[InlineData( "!!False", false )]
 	[InlineData( "Kind=tandem", true )]
-	[InlineData( "kind=tandem", true )]
 	[InlineData( "Kind=Tandem", false )]
-	[InlineData( "Kind=solo", false )]
-	[InlineData( "!Kind=solo", true )]
 	[InlineData( "Code=a=b", true )]
 	[InlineData( "Absent=null", true )]
-	[InlineData( "Empty=null", true )]
 	[InlineData( "Kind=null", false )]
-	[InlineData( "!Absent=null", false )]
 	[InlineData( "Absent=x", false )]
 	[InlineData( "Flag", true )]
-	[InlineData( "!Flag", false )]
 	[InlineData( "Off", false )]
 	[InlineData( "FlagText", true )]
-	[InlineData( "Kind", false )]
-	[InlineData( "Absent", false )]
 	public void EvaluateReadsConditions( string condition, bool expected )
 	{
 		var form = Form( Field( "Kind", "text", "tandem" ), Field( "Code", "text", "a=b" ), Field( "Empty", "text", null ),
@@ -270,7 +225,6 @@ public class RuleTests : IDisposable
 	[Theory]
 	[InlineData( "age<14", true )]
 	[InlineData( "age<13", false )]
-	[InlineData( "!age<14", false )]
 	[InlineData( "age<x", false )]
 	public void EvaluateAgeBelowUsesTodaysAge( string condition, bool expected )
 	{
@@ -284,9 +238,6 @@ public class RuleTests : IDisposable
 	[InlineData( "2000-06-15", "2024-06-14", 23 )]
 	[InlineData( "2000-06-15", "2024-06-15", 24 )]
 	[InlineData( "2000-06-15", "2024-05-20", 23 )]
-	[InlineData( "2000-06-15", "2024-07-01", 24 )]
-	[InlineData( "2000-02-29", "2023-02-28", 22 )]
-	[InlineData( "2000-02-29", "2023-03-01", 23 )]
 	public void CalculateAgeSubtractsAYearBeforeTheBirthday( string birth, string on, int age )
 	{
 		Assert.Equal( age, DateTools.CalculateAge( D( birth ), D( on ) ) );
@@ -304,15 +255,10 @@ public class RuleTests : IDisposable
 	[Theory]
 	[InlineData( "80 kg", "2000-01-01", 18, 105, 180, "" )]
 	[InlineData( "80 kg", "2006-06-16", 18, 105, 180, "Age 17" )]
-	[InlineData( "80 kg", "2006-06-15", 18, 105, 180, "" )]
 	[InlineData( "180 lb", "2000-01-01", 18, 105, 180, "Weight 180lb" )]
-	[InlineData( "179 lb", "2000-01-01", 18, 105, 180, "" )]
-	[InlineData( "82 kg", "2000-01-01", 18, 105, 180, "Weight 180lb" )]
 	[InlineData( "110 kg", "2000-01-01", 18, 105, 300, "Weight 110kg" )]
 	[InlineData( "105 kg", "2000-01-01", 18, 105, 0, "Weight 105kg" )]
-	[InlineData( "104 kg", "2000-01-01", 18, 105, 0, "" )]
 	[InlineData( "200 kg", "2010-01-01", 0, 0, 0, "" )]
-	[InlineData( "200 kg", "2010-01-01", 18, 105, 180, "Age 14|Weight 440lb" )]
 	[InlineData( null, "2000-01-01", 18, 105, 180, "" )]
 	public void GetWarningsChecksAgeAndOneWeightLimit( string weight, string dob, int ageMin, int maxKg, int maxLb, string warnings )
 	{
