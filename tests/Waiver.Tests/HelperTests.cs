@@ -192,7 +192,7 @@ public class HelperTestsComponents
 	}
 
 	[Fact]
-	public void DateFieldsGiveTheConvertedDate()
+	public void DateFieldsGiveTheConvertedDateAndShowAValueFromOutside()
 	{
 		string value = "05/17/1990";
 		var converter = new DateTextFormatConverter( null, "MM/dd/yyyy" );
@@ -203,6 +203,10 @@ public class HelperTestsComponents
 		value = "12/24/2001";
 		page.Post( null );
 		Assert.Equal( [ "12", "24", "2001" ], page.Inputs.Select( i => i.Value ) );
+		page.Post( page.Fill( ( "Date of birth", [ "06", "01", "85" ] ) ) );
+		Assert.Equal( "06/01/1985", value );
+		page.Post( page.Fill( ( "Date of birth", [ "13" ] ) ) );
+		Assert.Null( value );
 	}
 
 	[Fact]
