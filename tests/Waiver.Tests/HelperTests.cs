@@ -158,6 +158,8 @@ public class HelperTests
 		Assert.Contains( "<circle r=\"1.500\" cx=\"50.000\" cy=\"60.000\" fill=\"red&quot;\">", svg );
 		Assert.DoesNotContain( " width=", svg );
 		Assert.Contains( "width=\"3cm\" height=\"1cm\"", new Painter().ToSVG( sig, "3cm", "1cm" ) );
+		// signature_pad 5 names the stroke colour penColor.
+		Assert.Contains( "stroke=\"blue\"", new Painter().ToSVG( Signature.FromString( KioskTests.Signature.Replace( "\"color\"", "\"penColor\"" ).Replace( "black", "blue" ) ) ) );
 	}
 }
 
