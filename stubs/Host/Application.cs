@@ -25,12 +25,6 @@ public static partial class Application
 		}
 	}
 
-	public static void SetSetting( string name, string value )
-	{
-		if ( value == null ) Settings.Remove( name );
-		else Settings[ name ] = value;
-	}
-
 	public static string ArgumentOrSetting( string name ) => Settings.GetValueOrDefault( name );
 
 	public static T ArgumentOrSetting<T>( string name, T defaultValue )

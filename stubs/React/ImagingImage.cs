@@ -1,7 +1,4 @@
-// Stand-in for the framework's ACL.Imaging.Image: a picture's bytes.
+// Stand-in for the framework's ACL.Imaging.Image: a picture (only named by the program, never used).
 namespace ACL.Imaging;
 
-public class Image
-{
-	public byte[] Bytes;
-}
+public class Image { }

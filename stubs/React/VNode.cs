@@ -127,10 +127,7 @@ public abstract class PropertyConverter
 }
 
 /// <summary>Receives the files of an upload input.</summary>
-public class FileUploadManager
-{
-	public Action<string, byte[]> OnFile;
-}
+public class FileUploadManager { }
 
 /// <summary>Marks a builder that editors do not list.</summary>
 [AttributeUsage( AttributeTargets.Method )]
