@@ -1576,7 +1576,7 @@ namespace Waiver.UI
                     ),
                     DOM.Def(
                         $".{WaiverContainer} .{Input}.{Missing} \n" +
-                        $",.{WaiverContainer} .{Missing} > .{DateInputBaseComponent<DateOnly>.Styles.Container} > .{Input}\n" +
+                        $",.{WaiverContainer} .{Missing}.{DateInputBaseComponent<DateOnly>.Styles.Container} > .{Input}\n" +
                         $",.{WaiverContainer} .{Missing} > .{ImperialLengthInputComponent.Styles.Container} > .{Input}\n",
                         DOM.Def(
                             "& > input",

@@ -6,9 +6,9 @@ public static class HTMLAdapter
 {
 	public const string DefaultAppContainerID = "app";
 
-	/// <summary>The base CSS for the host's HTML: rows and columns of the virtual DOM.</summary>
+	/// <summary>The base CSS for the host's HTML: rows and columns of the virtual DOM, the window's height.</summary>
 	public const string html_defaultcss =
 		".row{display:flex;flex-direction:row;flex-wrap:wrap;align-items:center}\n.col{display:flex;flex-direction:column}\n" +
-		"[data-click]{cursor:pointer}\n.input{display:inline-flex;flex-direction:column-reverse;margin:0.3rem}\n" +
+		"[data-click]{cursor:pointer}\n.WinHeight{height:100vh}\n" +
 		".checkbox{display:inline-block;margin:0.3rem}\n";
 }

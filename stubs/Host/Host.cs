@@ -20,6 +20,8 @@ namespace ACL.UI.Manager;
 public static partial class Application
 {
 	internal const string ContentPrefix = "/_content/";
+	/// <summary>The page asks here, with its session id, whether a new rendering is due ("1" or "0").</summary>
+	internal const string RefreshPrefix = "/_refresh/";
 	private static readonly List<(string Prefix, Func<HttpHandlerArgs, bool> Handler)> Handlers = new();
 	private static readonly ConcurrentDictionary<string, SessionBase> Sessions = new();
 
@@ -67,6 +69,8 @@ public static partial class Application
 		try
 		{
 			if ( request.Path.StartsWith( ContentPrefix ) ) return Content( request.Path[ ContentPrefix.Length.. ] );
+			if ( request.Path.StartsWith( RefreshPrefix ) )
+				return new HttpResponse( Sessions.TryGetValue( request.Path[ RefreshPrefix.Length.. ], out var s ) && s.RefreshDue <= DateTime.UtcNow ? "1" : "0" );
 			foreach ( var (prefix, handler) in Handlers )
 			{
 				if ( !request.Path.StartsWith( prefix, StringComparison.OrdinalIgnoreCase ) ) continue;
@@ -156,17 +160,31 @@ public static partial class Application
 		return null;
 	}
 
-	private const string PageScript = """
+	// Focus and Empty follow the browser's focus and typing; a due refresh posts the form with no
+	// click (typed values are kept), unless an input has the focus.
+	private static readonly string PageScript = $$"""
 		function SendCustomDataForElement(el, data) { document.getElementsByName('d' + el.id.substring(1))[0].value = JSON.stringify(data); }
 		document.addEventListener('click', function (e) {
 		  var n = e.target.closest('[data-click]'); if (!n) return;
 		  e.preventDefault(); var f = document.forms[0]; f.elements['click'].value = n.dataset.click; f.submit();
 		});
 		document.addEventListener('change', function (e) { if (e.target.dataset.notify) document.forms[0].submit(); });
+		document.addEventListener('focusin', function (e) { if (e.target.tagName == 'INPUT') e.target.classList.add('{{DefaultStyles.Focus}}'); });
+		document.addEventListener('focusout', function (e) { e.target.classList.remove('{{DefaultStyles.Focus}}'); });
+		document.addEventListener('input', function (e) {
+		  var c = e.target.parentNode.classList; if (c.contains('{{DefaultStyles.Input}}')) c.toggle('{{DefaultStyles.Empty}}', !e.target.value);
+		});
+		setInterval(function () {
+		  var f = document.forms[0];
+		  fetch('{{RefreshPrefix}}' + f.elements['sid'].value).then(function (r) { return r.text(); }).then(function (due) {
+		    if (due == '1' && !document.activeElement.matches('input, textarea')) f.submit();
+		  });
+		}, 1500);
 		""";
 
 	private static HttpResponse Page( SessionBase session, HttpRequest request )
 	{
+		session.RefreshDue = null;
 		var renderer = new HtmlRenderer( true, session.ComponentStates );
 		renderer.Render( session.RenderApp() );
 		session.Nodes = renderer.Nodes;

@@ -34,6 +34,8 @@ public abstract class SessionBase : IUIContext
 	internal Dictionary<int, VNode> Nodes = new();
 	internal Dictionary<(Type, object, string), object> ComponentStates = new();
 	internal string Redirect;
+	/// <summary>When a new rendering is due (UTC); null when none is.</summary>
+	internal DateTime? RefreshDue;
 
 	public SessionStartupInfo StartupInfo { get; }
 	public bool UseThemes;
@@ -75,6 +77,13 @@ public abstract class SessionBase : IUIContext
 
 	/// <summary>The next response sends the browser to that URL.</summary>
 	public void GotoUrl( string url ) => Redirect = url;
+
+	/// <summary>Keeps the earliest due time of the refreshes asked for since the last rendering.</summary>
+	public void RefreshIn( TimeSpan delay )
+	{
+		var due = DateTime.UtcNow + delay;
+		if ( RefreshDue == null || due < RefreshDue ) RefreshDue = due;
+	}
 
 	public void RegisterCustomStyleSheet( string name, string css ) => CustomStyleSheets[ name ] = css;
 

@@ -81,7 +81,7 @@ internal class HtmlRenderer
 			Html.Append( " />" );
 			break;
 		case VNodeType.Input:
-			Html.Append( $"<div{Attrs( "input" )}>" );
+			Html.Append( $"<div{Attrs( ( DefaultStyles.Input & ( string.IsNullOrEmpty( node.InputElement.Text ) ? DefaultStyles.Empty : null ) ).Name )}>" );
 			Render( node.Children?.ElementAtOrDefault( 0 ), path + ".0" );
 			if ( node.Children?.ElementAtOrDefault( 1 ) is { } label ) Html.Append( $"<label for=\"n{NextID}\">{Enc( label.Text )}</label>" );
 			Render( node.Children?.ElementAtOrDefault( 2 ), path + ".2" );

@@ -29,7 +29,7 @@ public class KioskTests
 
 		page.Click( "Next", page.Fill( ( "First name", [ "Ann" ] ) ) );
 		Assert.Contains( "First name", page.Text );
-		Assert.Contains( "class=\"input Missing\"", page.Html );
+		Assert.Contains( "class=\"DefaultStyles-Input DefaultStyles-Empty Missing\"", page.Html );
 
 		FillAndSubmit( page );
 		Assert.Contains( "Thank you", page.Text );
