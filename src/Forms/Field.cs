@@ -37,15 +37,13 @@ namespace Waiver.Forms
         /// </summary>
         private static Type GetType(string typename)
         {
-            var t = Type.GetType(typename, false, true);
+            var t = typename == null ? null : Type.GetType(typename, false, true);
             if (t != null) return t;
             
             switch (typename?.ToLower())
             {
-                // The alias pairs map to their own types as written, so "int8" gives byte and
-                // "uint8" gives sbyte.
-                case "byte" : case "int8"   : return typeof(byte);
-                case "sbyte": case "uint8"  : return typeof(sbyte);
+                case "byte" : case "uint8"  : return typeof(byte);
+                case "sbyte": case "int8"   : return typeof(sbyte);
                 case "short": case "int16"  : return typeof(short);
                 case "ushort":case "uint16" : return typeof(ushort);
                 case "int32": case "int"    : return typeof(int);

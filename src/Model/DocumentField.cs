@@ -93,8 +93,8 @@ namespace Waiver.Model
         {
             get
             {
-                // A null value passes the type check here; a required field that is empty is
-                // caught by Missing instead. A measure must be above zero in its own unit.
+                // A null value passes the type check and the rule here; a required field that is
+                // empty is caught by Missing instead. A measure must be above zero in its own unit.
                 bool testOK = Value == null || TypeName switch
                 {
                     TypeNames.EMail => ValidationUtils.IsValidEmail(Value as string),
@@ -140,7 +140,7 @@ namespace Waiver.Model
             if (expr == null) return true; // kein Ausdruck
             try
             {
-                if (Value == null) return false;
+                if (HasNoValue) return true; // an empty field is caught by Required, not by its rule
                 var ands = expr.Split(',', ' ', ';');
                 foreach (string part in ands)
                 {

@@ -14,6 +14,8 @@ namespace Waiver.UI
 		protected override void UpdateValue()
 		{
 			var val = this.GetDateFromFields();
+			// Kept as the shown value, so the next render does not rebuild the fields from it.
+			this._Val = val;
 			this.Setter(val);
 		}
 

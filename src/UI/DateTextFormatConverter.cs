@@ -95,6 +95,6 @@ public class DateTextFormatConverter : PropertyConverter
 			return null;
 		}
 
-		return val.ToString(this.OutputFormat);
+		return val.ToString(this.OutputFormat, CultureInfo.InvariantCulture);
 	}
 }

@@ -38,7 +38,7 @@ public class DocumentPhoto
 
         var name = Path.GetFileNameWithoutExtension(path);
         // A file named "photo-3.jpg" gets Index 3; a non-numeric suffix after the last dash
-        // throws.
+        // throws, and Load skips that file.
         var i = name.LastIndexOf("-");
         
         if (i > 0)
@@ -52,7 +52,14 @@ public class DocumentPhoto
 
 	static DocumentPhoto? Load(string path)
 	{
-		return new DocumentPhoto(path);
+		try
+		{
+			return new DocumentPhoto(path);
+		}
+		catch (FormatException)
+		{
+			return null;
+		}
 	}
 
 	internal static bool Deliver(HttpHandlerArgs arg)

@@ -578,8 +578,8 @@ namespace Waiver.UI
                         var parts = name.Split(' ');
                         var first = parts.First();
                         var last = parts.Last();
-                        info.Add(nameof(WaiverInfo.FirstName), first);
-                        info.Add(nameof(WaiverInfo.LastName), last);
+                        info[nameof(WaiverInfo.FirstName)] = first;
+                        info[nameof(WaiverInfo.LastName)] = last;
                     }
                 }
             }
@@ -751,7 +751,7 @@ namespace Waiver.UI
         private void LoadTemplateFile(TemplateFile template)
         {
             var htmlFile = template.FormPath;
-            if (!File.Exists(htmlFile))
+            if (htmlFile != null && !File.Exists(htmlFile))
                 throw new Exception("missing file " + htmlFile);
             if (htmlFile == null)
             {

@@ -34,8 +34,8 @@ public class Session : ACL.UI.Manager.Session<Session>
 		if ( IsBackend ) {
 			string key = ACL.UI.Manager.Application.ArgumentOrSetting( "loginKey" ) ?? string.Empty;
 
-			// The key falls back to an empty string when no loginKey argument or setting exists.
-			Authenticated = (loginKey == key);
+			// Without a loginKey argument or setting (or with an empty one) no key opens the back end.
+			Authenticated = (key != string.Empty && loginKey == key);
 
 			Trace.WriteLine( $"authentication:{Authenticated}" );
 		}

@@ -1870,7 +1870,7 @@ namespace Waiver.UI
                     DOM.Def(
                         WaiverSectionHead,
                         DOM.FontSize("1.5rem"),
-                        DOM.FontStyle("bold"),
+                        DOM.FontWeight("bold"),
                         DOM.PaddingTop("1rem"),
                         DOM.PaddingBottom("0.5rem")
                     ),
@@ -2017,7 +2017,7 @@ namespace Waiver.UI
                     DOM.Def(
                         ImperialLengthInputComponent.Styles.Inches,
                         TwoDigitInputWidth,
-                        DOM.TextOverflow("clip")
+                        TextClipInputChild
                     ),
                     DOM.Def(
                         ImperialLengthInputComponent.Styles.Container,

@@ -20,7 +20,6 @@ public static class T
 	public static readonly InternationalString Welcome = new( "Welcome", "Willkommen", "Welcome" );
 	public static readonly InternationalString WeightLb = new( "Maximum weight (lb)", "Maximalgewicht (lb)", "Maximum weight (lb)" );
 	public static readonly InternationalString WeightKg = new( "Maximum weight (kg)", "Maximalgewicht (kg)", "Maximum weight (kg)" );
-	public static readonly InternationalString Upload = new( "Upload", "Hochladen", "Upload" );
 	public static readonly InternationalString ToSign = new( "Sign", "Unterschreiben", "Sign" );
 	public static readonly InternationalString ThanksForYourRegistration = new( "Thank you for your registration", "Vielen Dank für Ihre Anmeldung", "Thank you for your registration" );
 	public static readonly InternationalString Submit = new( "Submit", "Absenden", "Submit" );

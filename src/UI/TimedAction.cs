@@ -31,8 +31,8 @@ namespace Waiver.UI
         {
           lock (_Lock)
           {
-            // Wait returns false only on timeout; a pulse from Stop, or a newer Start changing the
-            // counter, suppresses the action.
+            // Wait returns false only on timeout; a pulse from Stop, or a Stop or newer Start
+            // changing the counter, suppresses the action.
             if (!Monitor.Wait(_Lock, _TimeOutInMs) && myStartCounter == StartCounter)
             {
               _Action();
@@ -50,6 +50,8 @@ namespace Waiver.UI
     {
       lock (_Lock)
       {
+        // A start whose thread has not yet begun to wait misses the pulse; the new count stops it.
+        StartCounter++;
         Monitor.PulseAll(_Lock);
       }
     }

@@ -125,7 +125,7 @@ namespace Waiver.UI
             PopupKey = null;
         }
 
-        VNode MarkAsPrintedButton => DOM.Button(T.MarkAsPrinted, Styles.SectionButton, OnClickWithAnimationTo(() => PrintAndMarkAsPrinted(Entry), Parent.KeyPrinted));
+        VNode MarkAsPrintedButton => DOM.Button(T.MarkAsPrinted, Styles.SectionButton, OnClickWithAnimationTo(Entry.MarkAsPrinted, Parent.KeyPrinted));
 
         void EditEntry() => Parent.Edit(Entry);
 

@@ -69,9 +69,10 @@ public class HelperTests
 		Assert.Contains( "bad@; x y@example.com", mails[ 1 ].Body );
 		Assert.Contains( "Hello", mails[ 1 ].Body );
 
-		// No valid recipient: only the notice; no usable alternate address: nothing.
+		// No valid recipient: only the notice; no usable alternate or sender address: the caller is told.
 		Assert.Equal( "office@example.com", Assert.Single( MailHelper.BuildMessage( "kiosk@example.com", [ "bad" ], null, null, "office@example.com", "S", "B", null, null ) ).To[ 0 ].Address );
-		Assert.Empty( MailHelper.BuildMessage( "kiosk@example.com", [ "bad" ], null, null, null, "S", "B", null, null ) );
+		Assert.ThrowsAny<ArgumentException>( () => MailHelper.BuildMessage( "kiosk@example.com", [ "bad" ], null, null, null, "S", "B", null, null ) );
+		Assert.Throws<FormatException>( () => MailHelper.BuildMessage( "kiosk", [ "ann@example.com" ], null, null, null, "S", "B", null, null ) );
 	}
 
 	[Fact]
@@ -97,6 +98,9 @@ public class HelperTests
 		Assert.Equal( ( "Yes", "Ja" ), ( field.TrueString.GetValue( Languages.English ), field.TrueString.GetValue( Languages.German ) ) );
 		Assert.Equal( 3, field.Items.Length );
 		Assert.Equal( ( "Zwei", "Trois" ), ( field.Items[ 1 ].GetValue( Languages.German ), field.Items[ 2 ].GetValue( Languages.French ) ) );
+
+		Assert.Equal( [ typeof( string ), typeof( sbyte ), typeof( byte ) ],
+			new[] { "null", "\"int8\"", "\"uint8\"" }.Select( t => JsonConvert.DeserializeObject<Field>( $$"""{"name":"n","type":{{t}}}""" ).Type ) );
 
 		var again = JsonConvert.DeserializeObject<Field>( JsonConvert.SerializeObject( field ) );
 		Assert.Equal( ( "Plain", "Ja", "Three", "Trois" ), ( again.Label.GetValue( Languages.English ), again.TrueString.GetValue( Languages.German ),
@@ -129,6 +133,10 @@ public class HelperTests
 
 		var text = new DateTextFormatConverter( null, "dd.MM.yyyy" );
 		Assert.Equal( "17.05.1990", text.ConvertFromString( "17.5.1990" ) );
+		var culture = System.Globalization.CultureInfo.CurrentCulture;
+		System.Globalization.CultureInfo.CurrentCulture = new( "de-DE" );
+		try { Assert.Equal( "05/17/1990", new DateTextFormatConverter( null, "MM/dd/yyyy" ).ConvertFromFields( "17", "5", "1990" ) ); }
+		finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
 		Assert.Null( text.ConvertFromString( "soon" ) );
 		Assert.Throws<KeyNotFoundException>( () => new DateTextFormatConverter( null, "dd~MM" ) );
 
@@ -209,6 +217,36 @@ public class HelperTestsComponents
 		Assert.Equal( "06/01/1985", value );
 		page.Post( page.Fill( ( "Date of birth", [ "13" ] ) ) );
 		Assert.Null( value );
+	}
+
+	[Fact]
+	public void DateInputKeepsTheOtherFieldsWhileOneIsRetyped()
+	{
+		var value = new DateOnly( 1990, 5, 17 );
+		var page = Show( () => DateInputComponent.DateInput( value, v => value = v, "Date of birth", null, DateTimeParsePatterns.DateComponentOrder.DMY ) );
+		page.Post( page.Fill( ( "Date of birth", [ "" ] ) ) );
+		Assert.Equal( DateOnly.MinValue, value );
+		Assert.Equal( [ "", "05", "1990" ], page.Inputs.Select( i => i.Value ) );
+		page.Post( page.Fill( ( "Date of birth", [ "18" ] ) ) );
+		Assert.Equal( new DateOnly( 1990, 5, 18 ), value );
+	}
+
+	[Fact]
+	public void TimedActionFiresOnceAfterItsTimeUnlessStopped()
+	{
+		int fired = 0;
+		var action = new TimedAction( 100, () => fired++ );
+		action.Start();
+		Thread.Sleep( 400 );
+		Assert.Equal( 1, fired );
+		// The pool is kept busy, so Stop comes before the action's thread begins to wait.
+		using var gate = new ManualResetEventSlim();
+		for ( int i = 0; i < 100; i++ ) ThreadPool.QueueUserWorkItem( _ => gate.Wait() );
+		action.Start();
+		action.Stop();
+		gate.Set();
+		Thread.Sleep( 400 );
+		Assert.Equal( 1, fired );
 	}
 
 	[Fact]

@@ -65,6 +65,9 @@ public class HostJobTests
 		var wrong = new Page( "/?login=wrong" );
 		Assert.DoesNotContain( "Settings", wrong.Text );
 		Assert.DoesNotContain( "Ann Lee", wrong.Text );
+
+		TestHost.Start( "loginKey=" );
+		Assert.DoesNotContain( "Settings", new Page( "/?login=" ).Text );
 	}
 
 	[Fact]
@@ -114,6 +117,7 @@ public class HostJobTests
 			page.Click( tab );
 			Assert.Contains( "Ann Lee", page.Text );
 		}
+		Assert.False( Directory.Exists( TestHost.Dir + "/spool" ) ); // marked, not printed
 	}
 
 	[Fact]

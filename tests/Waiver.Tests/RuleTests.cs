@@ -165,15 +165,14 @@ public class RuleTests : IDisposable
 	}
 
 	[Fact]
-	public void RuleOnAnEmptyFieldFails()
+	public void RuleOnAnEmptyFieldLeavesItToRequired()
 	{
 		var field = Field( "DateOfBirth", DocumentField.TypeNames.Date, null, "minimumage=18" );
 		Form( field );
-		Assert.False( field.IsValid );
-		Assert.True( field.Missing );
-		field.Rule = null;
 		Assert.True( field.IsValid );
 		Assert.False( field.Missing );
+		field.Required = true;
+		Assert.True( field.Missing );
 	}
 
 	[Theory]

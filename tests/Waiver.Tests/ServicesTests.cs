@@ -104,6 +104,8 @@ public class ServicesTests
 		{
 			TestHost.Start( $"cameras={camera}" );
 			var id = Submit( "Ann" );
+			Directory.CreateDirectory( Path.Combine( TestHost.Dir, "photos", id.ToString() ) );
+			File.WriteAllText( Path.Combine( TestHost.Dir, "photos", id.ToString(), "photo-old" ), "" ); // no number: not listed
 			var page = new Page( "/?login=secret" ).Click( "..." ).Click( "Edit" );
 			ClickButton( page, Path.GetFileName( camera ) );
 

@@ -109,8 +109,8 @@ namespace Waiver.Model.Util
                         + String.Join("; ", failedRecipients)
                         + ".\nBetreff: " + mailSubject + "\nInhalt:\n" + mailBody + "\n";
 
-                    // A null or malformed fallback address throws here and the whole result
-                    // becomes an empty list.
+                    // A null or malformed fallback address throws here, and the caller gets the
+                    // exception.
                     alternateMail.To.Add(mailAlternateTo);
                     mailList.Add(alternateMail);
                 }
@@ -119,7 +119,7 @@ namespace Waiver.Model.Util
             }
             catch(Exception)
             {
-                return new List<MailMessage>();
+                throw;
             }
         }
         /// <summary>

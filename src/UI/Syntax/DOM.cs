@@ -49,7 +49,7 @@ namespace Waiver.UI.Syntax
         {
             return ACL.UI.React.DOM.Row(Styles.ActionPanel,
                     ACL.UI.React.DOM.Upload(fileUploadManager, Styles.ActionIcon & icon),
-                    ACL.UI.React.DOM.Upload(fileUploadManager, Styles.ActionLabel, T.Upload));
+                    ACL.UI.React.DOM.Upload(fileUploadManager, Styles.ActionLabel, text));
         }
 
         /// <summary>
