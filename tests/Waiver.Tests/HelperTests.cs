@@ -234,18 +234,20 @@ public class HelperTestsComponents
 	[Fact]
 	public void TimedActionFiresOnceAfterItsTimeUnlessStopped()
 	{
-		int fired = 0;
+		int fired = 0, probe = 0;
 		var action = new TimedAction( 100, () => fired++ );
 		action.Start();
-		Thread.Sleep( 400 );
-		Assert.Equal( 1, fired );
-		// The pool is kept busy, so Stop comes before the action's thread begins to wait.
+		Assert.True( SpinWait.SpinUntil( () => fired == 1, 10000 ) );
+		// The pool is kept busy, so Stop comes before the action's thread begins to wait; a
+		// second timer started after it tells when the stopped one would have fired.
 		using var gate = new ManualResetEventSlim();
 		for ( int i = 0; i < 100; i++ ) ThreadPool.QueueUserWorkItem( _ => gate.Wait() );
 		action.Start();
 		action.Stop();
+		new TimedAction( 100, () => probe++ ).Start();
 		gate.Set();
-		Thread.Sleep( 400 );
+		Assert.True( SpinWait.SpinUntil( () => probe == 1, 10000 ) );
+		Thread.Sleep( 100 );
 		Assert.Equal( 1, fired );
 	}
 
