@@ -91,7 +91,7 @@ namespace Waiver.Api
                         JsonConvert.SerializeObject(new Message<WaiverEntry<Guid>[]>(((GetEntriesForRange(after, before) ?? GetEntriesForDay(date))
                             .Where(w => w.Location == location || string.IsNullOrEmpty(location))
                             .Select(MapEntry)
-                            .Where(w => status is null || w.Status == (WaiverStatus)status)).ToArray()))
+                            .Where(w => status is null || w.Status == status)).ToArray()))
                         ) { ContentType = "application/json" };
             }
             catch ( Exception e )
@@ -180,16 +180,16 @@ namespace Waiver.Api
         private static Weight WeightFromMeasure ( Waiver.Model.Measure measure ) => measure.Value == 0 ? default
             : (measure.Unit switch
             {
-                "kg" => new Weight((decimal)measure.Value, WeightUnit.Kilogram),
-                "lb" => new Weight((decimal)measure.Value, WeightUnit.LibraCarat),
+                Waiver.Model.Measure.UnitKg => new Weight(measure.Value, WeightUnit.Kilogram),
+                Waiver.Model.Measure.UnitLb => new Weight(measure.Value, WeightUnit.LibraCarat),
                 _ => default(Weight),
             });
 
         private static Height HeightFromMeasure ( Waiver.Model.Measure measure ) => measure.Value == 0 ? default
             : (measure.Unit switch
             {
-                "cm" => new Height((decimal)measure.Value / 100),
-                "in" => (new Height((decimal)measure.Value, HeightUnit.InnerInch)).ConvertUnit(HeightUnit.Meter),
+                Waiver.Model.Measure.UnitCm => new Height((decimal)measure.Value / 100),
+                Waiver.Model.Measure.UnitIn => (new Height(measure.Value, HeightUnit.InnerInch)).ConvertUnit(HeightUnit.Meter),
                 _ => default(Height)
             });
     }

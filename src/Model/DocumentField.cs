@@ -168,8 +168,8 @@ namespace Waiver.Model
                             {
                                 var data = (Measure)Value;
                                 var val = name_value[1];
-                                if (val.EndsWith("lb")) return data.GetValue(Measure.UnitLb) <= int.Parse(val.Substring(0, val.Length - 2));
-                                if (val.EndsWith("kg")) return data.GetValue(Measure.UnitKg) <= int.Parse(val.Substring(0, val.Length - 2));
+                                if (val.EndsWith(Measure.UnitLb)) return data.GetValue(Measure.UnitLb) <= int.Parse(val.Substring(0, val.Length - 2));
+                                if (val.EndsWith(Measure.UnitKg)) return data.GetValue(Measure.UnitKg) <= int.Parse(val.Substring(0, val.Length - 2));
                                 return false;
                             }
                         }

@@ -70,10 +70,9 @@ namespace Waiver.Model
                 if (wd.ID==default)                                              // lese GUID aus dem Dateinamen
                 {
                     var filename = System.IO.Path.GetFileNameWithoutExtension(path);
-                    if (filename.StartsWith("waiver-"))
+                    if (filename.StartsWith(WaiverStore.WaiverFilePrefix))
                     {
-                        var gstring = filename.Substring("waiver-".Length);
-                        wd.ID = Guid.Parse(gstring);
+                        wd.ID = Guid.Parse(filename.Substring(WaiverStore.WaiverFilePrefix.Length));
                     }
                 }
                 var fields = wd.Fields;

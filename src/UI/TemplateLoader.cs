@@ -274,7 +274,7 @@ namespace Waiver.UI
 					if (isTextType) return () => GetRawText();
 					// The "in" modifier gets the imperial length editor. Every other modifier uses
 					// a plain number box for that unit.
-					if (modifier == "in") return () => ImperialLengthInputComponent.Render(((Measure)field.UseValue).GetValue(modifier), (v) => { field.SetValueFromInput(new Measure(v, modifier)); }, GetLabelText(), GetMissingStyle());
+					if (modifier == Measure.UnitIn) return () => ImperialLengthInputComponent.Render(((Measure)field.UseValue).GetValue(modifier), (v) => { field.SetValueFromInput(new Measure(v, modifier)); }, GetLabelText(), GetMissingStyle());
 
 					// Input whose text has no digits leaves the value unchanged, because TryParse
 					// fails on the empty string that GetDigits returns.

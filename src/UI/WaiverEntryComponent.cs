@@ -276,7 +276,7 @@ namespace Waiver.UI
         {
             // Gives names like "waiver-42.20240101120000.html". The UTC time is to the second, so
             // two renders within one second share a name.
-            return "waiver-" + doc.WaiverID.ID + "." + DateTime.UtcNow.ToString("yyyyMMddHHmmss") + ".html";
+            return WaiverStore.WaiverFilePrefix + doc.WaiverID.ID + "." + DateTime.UtcNow.ToString("yyyyMMddHHmmss") + ".html";
         }
 
         static string GetDocPdfFileName(WaiverEntry doc)
