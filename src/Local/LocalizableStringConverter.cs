@@ -167,7 +167,7 @@ namespace Waiver.Local
                 if (value is LocalizableString[] localizableStrings)
                 {
                     str.Append("[");
-                    var ls = localizableStrings.Select(l => WriteJsonLocalizableString((LocalizableString)l)).ToList();
+                    var ls = localizableStrings.Select(l => WriteJsonLocalizableString(l)).ToList();
                     str.Append(string.Join(",", ls));
                     str.Append("]");
                 }

@@ -120,8 +120,7 @@ namespace Waiver.Model
                         var signature = (string)field.Value;
                         if (signature != null && signature.StartsWith("{"))
                         { // load old uncompressed
-                            var x = UI.SignaturePadComponent.Signature.CompressBase64(signature);
-                            fields[field.Key] = x;
+                            fields[field.Key] = UI.SignaturePadComponent.Signature.CompressBase64(signature);
                         }
                     }
                 }

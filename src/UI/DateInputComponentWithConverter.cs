@@ -46,8 +46,7 @@ namespace Waiver.UI
 						{
 							return null;
 						}
-						var val = parts[index];
-						return val;
+						return parts[index];
 					}
 					switch (this.FieldOrder)
 					{

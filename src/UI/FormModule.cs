@@ -576,10 +576,8 @@ namespace Waiver.UI
                     if (name != null)
                     {
                         var parts = name.Split(' ');
-                        var first = parts.First();
-                        var last = parts.Last();
-                        info[nameof(WaiverInfo.FirstName)] = first;
-                        info[nameof(WaiverInfo.LastName)] = last;
+                        info[nameof(WaiverInfo.FirstName)] = parts.First();
+                        info[nameof(WaiverInfo.LastName)] = parts.Last();
                     }
                 }
             }

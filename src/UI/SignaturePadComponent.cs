@@ -181,8 +181,7 @@ function(container) {{
         {
             using ( var source = new MemoryStream( Encoding.UTF8.GetBytes( text ) ) )
             {
-                var compressedBytes = Compress( source );
-                return Convert.ToBase64String( compressedBytes );
+                return Convert.ToBase64String( Compress( source ) );
             }
         }
 
@@ -191,8 +190,7 @@ function(container) {{
             using ( var compressed = new MemoryStream( Convert.FromBase64String( base64Bytes ) ) )
             using ( var result = Decompress( compressed ) )
             {
-                var resultBytes = result.ToArray();
-                return Encoding.UTF8.GetString( resultBytes );
+                return Encoding.UTF8.GetString( result.ToArray() );
             }
         }
 

@@ -12,7 +12,7 @@ public class TemplateFile
     /// <summary>
     /// Computed from FormPath on first access and cached afterwards.
     /// </summary>
-    public  string        Name => _Name ?? ( _Name = _Name = Path.GetFileNameWithoutExtension( FormPath ) );
+    public  string        Name => _Name ?? ( _Name = Path.GetFileNameWithoutExtension( FormPath ) );
 
     private string?         _Title;
     /// <summary>

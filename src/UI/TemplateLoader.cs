@@ -514,8 +514,7 @@ namespace Waiver.UI
 			// Source references are kept so that element positions stay available.
 			var options = new HtmlParserOptions() { IsKeepingSourceReferences = true };
 			var parser = new HtmlParser(options);
-			IHtmlDocument htmlDocument = parser.ParseDocument(content);
-			return htmlDocument;
+			return parser.ParseDocument(content);
 		}
 
 		private DocumentPage PageFromElement(IElement section)
@@ -523,8 +522,7 @@ namespace Waiver.UI
 			Func<VNode> GetPageFunc()
 			{
 				if (GetVNodeFunc(section) is Func<VNode> f) return f;
-				Func<VNode> sstatic = VNodeFuncFromStatic(section, includeWhiteSpace: true);
-				return sstatic  ?? (() => null);
+				return VNodeFuncFromStatic(section, includeWhiteSpace: true) ?? (() => null);
 			}
 
 			DocumentPage page = new DocumentPage(GetPageFunc());
