@@ -156,18 +156,18 @@ namespace Waiver.Model
 
                 if (this.TypeName == DocumentField.TypeNames.Measure)
                 {
-                    foreach (var _part in ands)
+                    foreach (var part in ands)
                     {
                         // The first "max" term decides the result on its own: e.g. "max=120kg"
                         // passes a 250 lb entry only if 250 lb converts to at most 120 kg. A max
                         // term without a kg or lb suffix fails.
-                        if (_part.StartsWith("max"))
+                        if (part.StartsWith("max"))
                         {
-                            var name_value = _part.Split(':', '=');
-                            if (name_value.Length > 1)
+                            var nameValue = part.Split(':', '=');
+                            if (nameValue.Length > 1)
                             {
                                 var data = (Measure)Value;
-                                var val = name_value[1];
+                                var val = nameValue[1];
                                 if (val.EndsWith(Measure.UnitLb)) return data.GetValue(Measure.UnitLb) <= int.Parse(val.Substring(0, val.Length - 2));
                                 if (val.EndsWith(Measure.UnitKg)) return data.GetValue(Measure.UnitKg) <= int.Parse(val.Substring(0, val.Length - 2));
                                 return false;
@@ -177,12 +177,12 @@ namespace Waiver.Model
                 }
                 if (TypeName == TypeNames.Date && Value is DateOnly date)
                 {
-                    foreach (var raw_part in ands)
+                    foreach (var part in ands)
                     {
                         // "min=today" also ends the check at once, ignoring any later terms.
-                        if (raw_part == "min=today") return date >= DateOnly.FromDateTime(Time.Now.Date);
-                        var _part = raw_part.Split(':', '=');
-                        switch (_part[0])
+                        if (part == "min=today") return date >= DateOnly.FromDateTime(Time.Now.Date);
+                        var nameValue = part.Split(':', '=');
+                        switch (nameValue[0])
                         {
                             case "minimumage":
                                 // Age is measured at the reservation date, stored either as a
@@ -193,7 +193,7 @@ namespace Waiver.Model
                                 if (refDate is DateOnly dateOnlyRef) reservationDate = dateOnlyRef;
                                 else reservationDate = DateFromString(refDate as string);
                                 var age = DateTools.CalculateAge(date, reservationDate);
-                                var testValue = int.Parse(_part[1]);
+                                var testValue = int.Parse(nameValue[1]);
                                 if (age < testValue) return false;
                                 break;
                         }

@@ -109,7 +109,7 @@ namespace Waiver.Model
                         case DocumentField.FieldNames.Height: 
                             // Height and weight may still be stored as JSON objects and become
                             // Measure values here.
-                            if (field.Value is JObject jobj1) fields[field.Key] = jobj1.ToObject(typeof(Measure));
+                            if (field.Value is JObject jobj) fields[field.Key] = jobj.ToObject(typeof(Measure));
                             break;
                         default: break;
                     }

@@ -3,9 +3,8 @@ using ACL;
 using ACL.Sys;
 using ACL.UI.React;
 using Waiver.BC;
-using Dictionary_string_string = System.Collections.Generic.Dictionary<string, string>;
 using VNode = ACL.UI.React.VNode;
-using WWaiverEntry = Waiver.BC.WaiverProjection.WaiverEntry;
+using WaiverEntry = Waiver.BC.WaiverProjection.WaiverEntry;
 using DateOnly = System.DateOnly;
 using DOM = ACL.UI.React.DOM;
 using DocumentField = Waiver.Model.DocumentField;
@@ -100,7 +99,7 @@ namespace Waiver.UI
 			return builder.Build();
 		}
 
-		public void LoadFromWaiverEntry(WWaiverEntry entry, bool print = false, bool autoPrint = false)
+		public void LoadFromWaiverEntry(WaiverEntry entry, bool print = false, bool autoPrint = false)
 		{
 			// Entry data loads first; the transient values set afterwards override keys of the
 			// same name.
@@ -117,7 +116,7 @@ namespace Waiver.UI
 			this.DateComponentOrder = ACL.Sys.DateTimeParsePatterns.GetOrderForCulture(lang.Culture);
 		}
 
-		public void LoadFromDictionary(Dictionary_string_string dict, bool addTransientFields = false)
+		public void LoadFromDictionary(Dictionary<string, string> dict, bool addTransientFields = false)
 		{
 			foreach (var f in this.Fields)
 			{
@@ -150,7 +149,7 @@ namespace Waiver.UI
 			}
 		}
 
-		public static T? GetTypedValue<T>(Dictionary_string_string dict, string id)
+		public static T? GetTypedValue<T>(Dictionary<string, string> dict, string id)
 		{
 			if (!dict.TryGetValue(id, out var val))
 			{
@@ -161,7 +160,7 @@ namespace Waiver.UI
 			return (T?)(rv ?? default(T));
 		}
 
-		static bool CalcFieldValue(Dictionary_string_string dict, string id, out object? val)
+		static bool CalcFieldValue(Dictionary<string, string> dict, string id, out object? val)
 		{
 			switch (id.ToLower())
 			{
@@ -229,7 +228,7 @@ namespace Waiver.UI
 			else if (condition.StartsWith("age<"))
 			{
 				var rightPart = condition["age<".Length..];
-				if (!int.TryParse(rightPart, out var expectedAige))
+				if (!int.TryParse(rightPart, out var expectedAge))
 				{
 					return false;
 				}
@@ -237,7 +236,7 @@ namespace Waiver.UI
                 if (GetValue("DateOfBirth") is DateOnly dob)
                 {
                     var age = DateTools.CalculateAge(dob, DateOnly.MinValue);
-                    return age < expectedAige;
+                    return age < expectedAge;
                 }
                 return false;
             }

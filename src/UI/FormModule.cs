@@ -399,7 +399,7 @@ namespace Waiver.UI
 
         private void PrintAll()
         {
-            var docs = GetWaiverEntrysForStatus(WaiverStatus.New);
+            var docs = GetWaiverEntriesForStatus(WaiverStatus.New);
             foreach (var d in docs)
                 PrintAndMarkAsPrinted(d);
         }
@@ -453,7 +453,7 @@ namespace Waiver.UI
             return DOM.Div(Styles.WaiverDocumentsList,
                 (status == WaiverStatus.New && SupportsPrint) ? PrintAllButton : null,
                 DOM.Fragment(
-                    GetWaiverEntrysForStatus(status).GroupBy(d => d.TemplateName).Select(g =>
+                    GetWaiverEntriesForStatus(status).GroupBy(d => d.TemplateName).Select(g =>
                         DOM.Fragment(
                             DOM.Text(g.Key, Styles.WaiverTemplateName),
                             DOM.Fragment(g.Select(w => View(w, this, warningSettings))))))
@@ -462,7 +462,7 @@ namespace Waiver.UI
 
         public static IEnumerable<WaiverProjection.WaiverEntry> WaiversByDay(DateTime day) => ES.Projection<WaiverProjection>.Instance.ByDate[DateOnly.FromDateTime(day)];
 
-        private IEnumerable<WaiverProjection.WaiverEntry> GetWaiverEntrysForStatus(WaiverStatus status)
+        private IEnumerable<WaiverProjection.WaiverEntry> GetWaiverEntriesForStatus(WaiverStatus status)
             => (GlobalFilter != null ? ES.Projection<WaiverProjection>.Instance.Where(GlobalFilter) : ES.Projection<WaiverProjection>.Instance)
                 .Where(w => w.Status == status && (w.Location == Location || string.IsNullOrEmpty(Location)))
                 .OrderByDescending(w => w.Created)

@@ -81,7 +81,7 @@ namespace Waiver.UI
 		private static VNode GenderInput(Gender gender, Action<Gender> setter, string label, Style style)
 		{
 			bool isEmpty = gender == Gender.None;
-			VNode md(Gender cbGender, string text)
+			VNode GenderBox(Gender cbGender, string text)
 			{
 				// The same rule as ToggleBox applies: once a gender is set, only its box remains
 				// visible.
@@ -89,19 +89,19 @@ namespace Waiver.UI
 				return DOM.CheckBox(gender == cbGender, (x) => { setter(x ? cbGender : default); }, null, text).WithKey(text);
 			}
 			// The "Other" box is left out entirely when DisableGenderDivers is set.
-			return DOM.Row(Styles.WaiverGender & style, md(Gender.Male, T.Male), md(Gender.Female, T.Female), DisableGenderDivers == false ? md(Gender.Other, T.Other) : null);
+			return DOM.Row(Styles.WaiverGender & style, GenderBox(Gender.Male, T.Male), GenderBox(Gender.Female, T.Female), DisableGenderDivers == false ? GenderBox(Gender.Other, T.Other) : null);
 		}
 
 		private static VNode YesNoInput(bool? val, Action<bool?> setter, string label, Style style)
 		{
 			bool isEmpty = !val.HasValue;
-			VNode mg(bool boolVal, string text)
+			VNode YesNoBox(bool boolVal, string text)
 			{
 				if (!isEmpty && val != boolVal) return null;
 				return DOM.CheckBox(val == boolVal, (x) => { setter(x ? boolVal : (bool?)null); }, null, text).WithKey(text);
 			}
 
-			return DOM.Row(Styles.WaiverYesNoCondition & style, DOM.Text(label), mg(true, T.Yes), mg(false, T.No));
+			return DOM.Row(Styles.WaiverYesNoCondition & style, DOM.Text(label), YesNoBox(true, T.Yes), YesNoBox(false, T.No));
 		}
 
 		private static string FormatValue(object val, string format)

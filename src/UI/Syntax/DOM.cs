@@ -155,9 +155,9 @@ namespace Waiver.UI.Syntax
         /// Binds one language of a LocalizableString field on any object, read and written by field
         /// name through Latebound.
         /// </summary>
-        class LocalizeableStringField
+        class LocalizableStringField
         {
-            public LocalizeableStringField(object obj, string fieldName, Languages language)
+            public LocalizableStringField(object obj, string fieldName, Languages language)
             {
                 this.Object = obj;
                 this.FieldName = fieldName;
