@@ -61,7 +61,6 @@ public class ImperialLengthInputComponent
 {
 	private string _Feet;
 	private string _Inches;
-	private const string _Separator = "'";
 
 	// length of longest value this allows
 	private const int MaxLenFeet = 1;

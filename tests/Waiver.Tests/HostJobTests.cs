@@ -8,7 +8,7 @@ using Waiver.Model;
 
 namespace Waiver.Tests;
 
-/// <summary>The web jobs of issue 4 (JOBS.md 2–8, 12, 13) through the program's own classes on the host stand-in.</summary>
+/// <summary>The web jobs through the program's own classes on the host stand-in.</summary>
 public class HostJobTests
 {
 	/// <summary>Stores a Tandem waiver as the kiosk's submit does; extra fields as name=value.</summary>
